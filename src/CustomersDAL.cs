@@ -7,7 +7,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Collections.Generic;
 using System.Collections;
-using System.Linq.Dynamic;
+using System.Linq.Dynamic.Core;
 
 
 using System.Reflection;
@@ -494,7 +494,7 @@ namespace Northwind.DAL
                 try                
                 {
                     System.Data.Entity.Infrastructure.DbEntityEntry<Customers> entry = context.Entry(model);
-                    entry.State = System.Data.EntityState.Unchanged;
+                    entry.State = System.Data.Entity.EntityState.Unchanged;
 
                     for (int i = 0; i < SetKes.Length; i++)
                     {
@@ -658,7 +658,7 @@ namespace Northwind.DAL
                     }
                     else if (model._state == "modified")
                     {
-                        context.Entry<Customers>(model).State = System.Data.EntityState.Modified;
+                        context.Entry<Customers>(model).State = System.Data.Entity.EntityState.Modified;
                         iCount++;
                     }
                     else if (model._state == "removed")

@@ -12,7 +12,7 @@ namespace Northwind.DAL
     using System.Data.Entity.Validation;
     using System.Collections;
     using System.Linq.Expressions;
-    using System.Linq.Dynamic;
+    using System.Linq.Dynamic.Core;
     using System.Reflection;
 
     using Northwind.Model;

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using System.Linq.Dynamic;
+using System.Linq.Dynamic.Core;
 using Northwind.Model;
 using Northwind.IDAL;
 using Northwind.DAL.Common;
@@ -67,7 +67,7 @@ namespace Northwind.DAL
             using (NorthwindContext db = new NorthwindContext())
 			{
                 Northwind.Model.OrderDetails item = null;
-                item = db.OrderDetailss.Find(OrderID);
+                item = db.OrderDetailss.FirstOrDefault(d => d.OrderID == OrderID);
 				if (item == null)
 				{
 					strLastErr = string.Format("没有找到OrderID={0}记录", OrderID);
@@ -443,7 +443,7 @@ namespace Northwind.DAL
 			{
                 try
                 {
-                    var old = db.OrderDetailss.Find(model.OrderID);
+                    var old = db.OrderDetailss.Find(model.OrderID, model.ProductID);
                     string[] diff = DataValidator.UpdateDifferent<Northwind.Model.OrderDetails>(old, model);
                     return db.SaveChanges() > 0;
                 }
@@ -486,7 +486,7 @@ namespace Northwind.DAL
                 try
                 {
                     var dbset = db.Entry<Northwind.Model.OrderDetails>(model);
-                    dbset.State = System.Data.EntityState.Unchanged;
+                    dbset.State = System.Data.Entity.EntityState.Unchanged;
                     for (int i = 0; i < SetKes.Length; i++)
                     {
                         if (!string.IsNullOrEmpty(SetKes[i]))
@@ -540,7 +540,7 @@ namespace Northwind.DAL
 				if (Keys.IndexOf(",") < 1)
 				{
                 	OrderID = System.Convert.ToInt32(Keys);
-					model = db.OrderDetailss.Find((int)OrderID);
+					model = db.OrderDetailss.FirstOrDefault(d => d.OrderID == OrderID);
 					if (model != null)
 					{
 						db.OrderDetailss.Remove(model);
@@ -557,7 +557,7 @@ namespace Northwind.DAL
 					for (int i = idList.Length - 1; i >= 0; i--)
 					{
 						OrderID = System.Convert.ToInt32(idList[i]);
-						model = db.OrderDetailss.Find((int)OrderID);
+						model = db.OrderDetailss.FirstOrDefault(d => d.OrderID == OrderID);
 						if (model != null)
 						{
 							db.OrderDetailss.Remove(model);
@@ -642,7 +642,7 @@ namespace Northwind.DAL
 					}
 					else if (model._state == "modified")
 					{
-						db.Entry(model).State = System.Data.EntityState.Modified;
+						db.Entry(model).State = System.Data.Entity.EntityState.Modified;
 						Records++;
 					}
 					else if (model._state == "removed")

@@ -7,7 +7,7 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Collections;
 using Northwind.Model; 
-using System.Linq.Dynamic;
+using System.Linq.Dynamic.Core;
 using Northwind.DAL.Common; 
 using System.Reflection;
 using System.Data.Entity;
@@ -385,7 +385,7 @@ namespace Northwind.DAL
 				try
 				{ 
 					var item = entityDB.Entry(model);
-					item.State = System.Data.EntityState.Unchanged;
+					item.State = System.Data.Entity.EntityState.Unchanged;
 					for (int i = 0; i < SetKes.Length; i++)
 					{
 						if (string.IsNullOrEmpty(SetKes[i])) continue;

@@ -9,7 +9,7 @@ using System.Data.Entity.Validation;
 using System.Reflection;
 using System.Linq.Expressions;
 using System.Dynamic;
-using System.Linq.Dynamic;
+using System.Linq.Dynamic.Core;
 
 using Northwind.DAL.Common;
 
@@ -631,7 +631,7 @@ namespace Northwind.DAL
                     }
                     else if (model._state == "modified")
                     {
-                        dbContext.Entry<Northwind.Model.Region>(model).State = System.Data.EntityState.Modified;
+                        dbContext.Entry<Northwind.Model.Region>(model).State = System.Data.Entity.EntityState.Modified;
                         iNum++;
                     }
                     else if (model._state == "removed")

@@ -5,7 +5,7 @@ using System.Data;
 using System.Data.Entity;
 using System.Data.Entity.Infrastructure;
 using System.Linq;
-using System.Linq.Dynamic;
+using System.Linq.Dynamic.Core;
 using System.Linq.Expressions;
 using System.Reflection;
 using System.Text;
@@ -491,7 +491,7 @@ namespace Northwind.DAL
                 {
                     //这是update的数据，传进来的实体   
                     DbEntityEntry<Suppliers> entry = context.Entry(model);
-                    entry.State = System.Data.EntityState.Unchanged;
+                    entry.State = System.Data.Entity.EntityState.Unchanged;
                     for (int i = 0; i < SetKes.Length; i++)
                     {
                         if (!string.IsNullOrEmpty(SetKes[i]))
@@ -656,7 +656,7 @@ namespace Northwind.DAL
                     }
                     else if (model._state == "modified")
                     {
-                        context.Entry(model).State = System.Data.EntityState.Modified;
+                        context.Entry(model).State = System.Data.Entity.EntityState.Modified;
                         count++;
                     }
                     else if (model._state == "removed")

@@ -10,7 +10,7 @@ using System.Data.Entity.Infrastructure;
 
 using Northwind.IDAL;
 using System.Linq.Expressions;
-using System.Linq.Dynamic;
+using System.Linq.Dynamic.Core;
 using System.Collections;
 
 using Northwind.Model;
@@ -475,7 +475,7 @@ namespace Northwind.DAL
                 try
                 {
                     DbEntityEntry<Northwind.Model.Territories> entry = context.Entry<Northwind.Model.Territories>(model);
-                    entry.State = System.Data.EntityState.Unchanged; //仅修改指定属性
+                    entry.State = System.Data.Entity.EntityState.Unchanged; //仅修改指定属性
                     //为每个属性，设置更改跟踪
                     for (int i = 0; i < SetKes.Length; i++)
                     {
@@ -631,7 +631,7 @@ namespace Northwind.DAL
                     }
                     else if (item._state == "modified")
                     {
-                        ctx.Entry<Northwind.Model.Territories>(item).State = System.Data.EntityState.Modified;
+                        ctx.Entry<Northwind.Model.Territories>(item).State = System.Data.Entity.EntityState.Modified;
                         isOk++;
                     }
                     else if (item._state == "removed")

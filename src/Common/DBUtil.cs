@@ -196,6 +196,15 @@ namespace Northwind.DAL.Common
         /// <summary>
         /// 查询操作
         /// </summary>
+        /// <param name="sql">sql 语句</param>
+        /// <returns></returns>
+        public static DataTable GetDataTable(string sql)
+        {
+            return GetDataTable(sql, null, false);
+        }
+        /// <summary>
+        /// 查询操作
+        /// </summary>
         /// <param name="sql">sql 条件和参数key需有@前缀</param>
         /// <param name="args">条件参数</param>
         /// <returns></returns>

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
-namespace Northwind.DAL.Models
+namespace Northwind.Model
 {
     [Table("Region")]
     public class Region
@@ -9,13 +9,13 @@ namespace Northwind.DAL.Models
 
         private int _RegionID;
         private string _RegionDescription;
-        private ICollection<Territory> _Territories;
+        private ICollection<Territories> _Territories;
 
         public Region()
         {
             // Starts with an empty set so code can add territories to a new region without a null
             // check; EF replaces it with a lazy-loading proxy collection when loaded.
-            this.Territories = new HashSet<Territory>();
+            this.Territories = new HashSet<Territories>();
         }
 
 
@@ -33,6 +33,12 @@ namespace Northwind.DAL.Models
 
 
         // Navigational Property(s)
-        public virtual ICollection<Territory> Territories { get => _Territories; set => _Territories = value; }
+        public virtual ICollection<Territories> Territories { get => _Territories; set => _Territories = value; }
+
+        /// <summary>
+        /// Batch state read by the DAL's Save(IList): "added", "modified" or "removed"; not a column.
+        /// </summary>
+        [NotMapped]
+        public string _state { get; set; }
     }
 }

@@ -4,25 +4,25 @@ using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using GenericCodes.Core.Entities;
 
-namespace Northwind.DAL.Models
+namespace Northwind.Model
 {
     /// <summary>
     /// Base Entity supplies NotifyPropertyChanged; every setter here returns early on an unchanged
     /// value so listeners only hear of real changes.
     /// </summary>
-    public class Category : Entity
+    public class Categories : Entity
     {
         private int _categoryID;
         private string _categoryName;
         private string _description;
         private byte[] _picture;
-        private ICollection<Product> _products;
+        private ICollection<Products> _products;
 
-        public Category()
+        public Categories()
         {
             // Starts non-null so callers can add products without a null check; assigning through
             // the property also raises a change notification during construction.
-            Products = new HashSet<Product>();
+            Products = new HashSet<Products>();
         }
 
         public int CategoryID
@@ -78,7 +78,7 @@ namespace Northwind.DAL.Models
             }
         }
 
-        public virtual ICollection<Product> Products
+        public virtual ICollection<Products> Products
         {
             get { return _products; }
             set
@@ -90,5 +90,11 @@ namespace Northwind.DAL.Models
                 NotifyPropertyChanged();
             }
         }
+
+        /// <summary>
+        /// Batch state read by the DAL's Save(IList): "added", "modified" or "removed"; not a column.
+        /// </summary>
+        [NotMapped]
+        public string _state { get; set; }
     }
 }

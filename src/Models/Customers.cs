@@ -2,13 +2,13 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 
-namespace Northwind.DAL.Models
+namespace Northwind.Model
 {
     /// <summary>
     /// Unlike Category and Product, this class has no change notification; setters just store the
     /// value.
     /// </summary>
-    public class Customer
+    public class Customers
     {
         private string _customerId;
         private string _companyName;
@@ -21,11 +21,11 @@ namespace Northwind.DAL.Models
         private string _country;
         private string _phone;
         private string _fax;
-        private ICollection<Order> _orders;
-        public Customer()
+        private ICollection<Orders> _orders;
+        public Customers()
         {
             // Starts empty rather than null so code can add orders to a new customer right away.
-            Orders = new HashSet<Order>();
+            Orders = new HashSet<Orders>();
         }
         /// <summary>
         /// The key is a caller-supplied string of at most 5 characters, not a generated number, and
@@ -125,10 +125,16 @@ namespace Northwind.DAL.Models
         /// Virtual so Entity Framework can replace it with a lazily loaded proxy; orders point back
         /// through Order.CustomerID.
         /// </summary>
-        public virtual ICollection<Order> Orders
+        public virtual ICollection<Orders> Orders
         {
             get { return _orders; }
             set { _orders = value; }
         }
+
+        /// <summary>
+        /// Batch state read by the DAL's Save(IList): "added", "modified" or "removed"; not a column.
+        /// </summary>
+        [NotMapped]
+        public string _state { get; set; }
     }
 }

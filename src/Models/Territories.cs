@@ -1,8 +1,8 @@
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
-namespace Northwind.DAL.Models
+namespace Northwind.Model
 {
-    public class Territory
+    public class Territories
     {
         private string _TerritoryID;
         private string _TerritoryDescription;
@@ -28,5 +28,11 @@ namespace Northwind.DAL.Models
 
         // Navigational property(s)
         public virtual Region Region { get => _Region; set => _Region = value; }
+
+        /// <summary>
+        /// Batch state read by the DAL's Save(IList): "added", "modified" or "removed"; not a column.
+        /// </summary>
+        [NotMapped]
+        public string _state { get; set; }
     }
 }

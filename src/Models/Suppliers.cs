@@ -2,11 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
-using SolbeTra.Core.Entities;
+using GenericCodes.Core.Entities;
 
-namespace Northwind.DAL.Models
+namespace Northwind.Model
 {
-    public class Supplier : Entity
+    public class Suppliers : Entity
     {
         private int _SupplierID;
         private string _CompanyName;
@@ -20,13 +20,13 @@ namespace Northwind.DAL.Models
         private string _Phone;
         private string _Fax;
         private string _HomePage;
-        private ICollection<Product> _Products;
+        private ICollection<Products> _Products;
 
-        public Supplier()
+        public Suppliers()
         {
             // Set through the property, so it raises a Products change notification during
             // construction.
-            this.Products = new HashSet<Product>();
+            this.Products = new HashSet<Products>();
         }
         public int SupplierID
         {
@@ -230,7 +230,7 @@ namespace Northwind.DAL.Models
             }
         }
 
-        public virtual ICollection<Product> Products
+        public virtual ICollection<Products> Products
         {
             get
             {
@@ -245,5 +245,11 @@ namespace Northwind.DAL.Models
                 NotifyPropertyChanged(nameof(Products));
             }
         }
+
+        /// <summary>
+        /// Batch state read by the DAL's Save(IList): "added", "modified" or "removed"; not a column.
+        /// </summary>
+        [NotMapped]
+        public string _state { get; set; }
     }
 }

@@ -2,21 +2,21 @@ using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 
 
-namespace Northwind.DAL.Models
+namespace Northwind.Model
 {
     /// <summary>
     /// Maps to a table name containing a space, so the class name cannot serve as the table name.
     /// </summary>
     [Table("Order Details")]
-    public class Order_Detail
+    public class OrderDetails
     {
         private int _orderID;
         private int _productID;
         private decimal _unitPrice;
         private short _quantity;
         private float _discount;
-        private Order _order;
-        private Product _product;
+        private Orders _order;
+        private Products _product;
 
         /// <summary>
         /// With ProductID forms a composite key; Column Order fixes OrderID first. Both values come
@@ -68,17 +68,22 @@ namespace Northwind.DAL.Models
             set { _discount = value; }
         }
 
-        public virtual Order Order
+        public virtual Orders Order
         {
             get { return _order; }
             set { _order = value; }
         }
 
-        public virtual Product Product
+        public virtual Products Product
         {
             get { return _product; }
             set { _product = value; }
         }
 
+        /// <summary>
+        /// Batch state read by the DAL's Save(IList): "added", "modified" or "removed"; not a column.
+        /// </summary>
+        [NotMapped]
+        public string _state { get; set; }
     }
 }

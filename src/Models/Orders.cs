@@ -3,13 +3,13 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 
-namespace Northwind.DAL.Models
+namespace Northwind.Model
 {
     /// <summary>
     /// Plain class without change notification; the optional keys let an order exist without a
     /// customer, employee or shipper.
     /// </summary>
-    public class Order
+    public class Orders
     {
         private int _orderID;
         private string _customerId;
@@ -25,15 +25,15 @@ namespace Northwind.DAL.Models
         private string _shipRegion;
         private string _shipPostalCode;
         private string _shipCountry;
-        private Customer _customer;
-        private Employee _employee;
-        private ICollection<Order_Detail> _orderDetails;
-        private Shipper _shipper;
+        private Customers _customer;
+        private Employees _employee;
+        private ICollection<OrderDetails> _orderDetails;
+        private Shippers _shipper;
 
-        public Order()
+        public Orders()
         {
             // Starts empty so lines can be added before the order is saved.
-            Order_Details = new HashSet<Order_Detail>();
+            Order_Details = new HashSet<OrderDetails>();
         }
 
         public int OrderID
@@ -136,13 +136,13 @@ namespace Northwind.DAL.Models
             set { _shipCountry = value; }
         }
 
-        public virtual Customer Customer
+        public virtual Customers Customer
         {
             get { return _customer; }
             set { _customer = value; }
         }
 
-        public virtual Employee Employee
+        public virtual Employees Employee
         {
             get { return _employee; }
             set { _employee = value; }
@@ -151,16 +151,22 @@ namespace Northwind.DAL.Models
         /// <summary>
         /// Lines of this order; each line's OrderID points back here.
         /// </summary>
-        public virtual ICollection<Order_Detail> Order_Details
+        public virtual ICollection<OrderDetails> Order_Details
         {
             get { return _orderDetails; }
             set { _orderDetails = value; }
         }
 
-        public virtual Shipper Shipper
+        public virtual Shippers Shipper
         {
             get { return _shipper; }
             set { _shipper = value; }
         }
+
+        /// <summary>
+        /// Batch state read by the DAL's Save(IList): "added", "modified" or "removed"; not a column.
+        /// </summary>
+        [NotMapped]
+        public string _state { get; set; }
     }
 }

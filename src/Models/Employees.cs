@@ -3,13 +3,13 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 
-namespace Northwind.DAL.Models
+namespace Northwind.Model
 {
     /// <summary>
     /// Holds the reporting line: ReportsTo is the manager's key, Employee1 the manager, Employees1
     /// the direct reports.
     /// </summary>
-    public class Employee
+    public class Employees
     {
         private int _employeeID;
         private string _lastName;
@@ -29,16 +29,16 @@ namespace Northwind.DAL.Models
         private string _notes;
         private int? _reportsTo;
         private string _photoPath;
-        private ICollection<Employee> _employees1;
-        private Employee _employee1;
-        private ICollection<Order> _orders;
+        private ICollection<Employees> _employees1;
+        private Employees _employee1;
+        private ICollection<Orders> _orders;
 
-        public Employee()
+        public Employees()
         {
             // Both collections start empty so a new employee can take reports and orders without a
             // null check.
-            Employees1 = new HashSet<Employee>();
-            Orders = new HashSet<Order>();
+            Employees1 = new HashSet<Employees>();
+            Orders = new HashSet<Orders>();
         }
         [Display(Name = "کد کارمند")]
         public int EmployeeID
@@ -186,7 +186,7 @@ namespace Northwind.DAL.Models
         /// <summary>
         /// Employees whose ReportsTo points at this employee.
         /// </summary>
-        public virtual ICollection<Employee> Employees1
+        public virtual ICollection<Employees> Employees1
         {
             get { return _employees1; }
             set { _employees1 = value; }
@@ -195,7 +195,7 @@ namespace Northwind.DAL.Models
         /// <summary>
         /// The manager named by ReportsTo; null when ReportsTo is null.
         /// </summary>
-        public virtual Employee Employee1
+        public virtual Employees Employee1
         {
             get { return _employee1; }
             set { _employee1 = value; }
@@ -204,10 +204,16 @@ namespace Northwind.DAL.Models
         /// <summary>
         /// Orders whose EmployeeID points at this employee.
         /// </summary>
-        public virtual ICollection<Order> Orders
+        public virtual ICollection<Orders> Orders
         {
             get { return _orders; }
             set { _orders = value; }
         }
+
+        /// <summary>
+        /// Batch state read by the DAL's Save(IList): "added", "modified" or "removed"; not a column.
+        /// </summary>
+        [NotMapped]
+        public string _state { get; set; }
     }
 }

@@ -5,13 +5,13 @@ using System.ComponentModel.DataAnnotations.Schema;
 using GenericCodes.Core.Entities;
 
 
-namespace Northwind.DAL.Models
+namespace Northwind.Model
 {
     /// <summary>
     /// Base Entity supplies change notification; every setter skips unchanged values so listeners
     /// only hear of real edits.
     /// </summary>
-    public class Product : Entity
+    public class Products : Entity
     {
         private int _productID;
         private string _productName;
@@ -23,15 +23,15 @@ namespace Northwind.DAL.Models
         private short? _unitsOnOrder;
         private short? _reorderLevel;
         private bool _discontinued;
-        private Category _category;
-        private ICollection<Order_Detail> _orderDetails;
-        private Supplier _supplier;
+        private Categories _category;
+        private ICollection<OrderDetails> _orderDetails;
+        private Suppliers _supplier;
 
-        public Product()
+        public Products()
         {
             // Starts empty so order lines can be linked without a null check; goes through the
             // setter, so it notifies during construction.
-            Order_Details = new HashSet<Order_Detail>();
+            Order_Details = new HashSet<OrderDetails>();
         }
 
         public int ProductID
@@ -157,7 +157,7 @@ namespace Northwind.DAL.Models
             }
         }
 
-        public virtual Category Category
+        public virtual Categories Category
         {
             get { return _category; }
             set
@@ -170,7 +170,7 @@ namespace Northwind.DAL.Models
             }
         }
 
-        public virtual ICollection<Order_Detail> Order_Details
+        public virtual ICollection<OrderDetails> Order_Details
         {
             get { return _orderDetails; }
             set
@@ -181,7 +181,7 @@ namespace Northwind.DAL.Models
             }
         }
 
-        public virtual Supplier Supplier
+        public virtual Suppliers Supplier
         {
             get { return _supplier; }
             set
@@ -191,5 +191,11 @@ namespace Northwind.DAL.Models
                 NotifyPropertyChanged();
             }
         }
+
+        /// <summary>
+        /// Batch state read by the DAL's Save(IList): "added", "modified" or "removed"; not a column.
+        /// </summary>
+        [NotMapped]
+        public string _state { get; set; }
     }
 }

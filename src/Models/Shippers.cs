@@ -1,19 +1,19 @@
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
-namespace Northwind.DAL.Models
+namespace Northwind.Model
 {
-    public class Shipper
+    public class Shippers
     {
         private int _ShipperID;
         private string _CompanyName;
         private string _Phone;
-        private ICollection<Order> _Orders;
+        private ICollection<Orders> _Orders;
 
-        public Shipper()
+        public Shippers()
         {
             // Starts empty so orders can be added to a new shipper at once without a null check.
-            this.Orders = new HashSet<Order>();
+            this.Orders = new HashSet<Orders>();
         }
 
         /// <summary>
@@ -28,6 +28,12 @@ namespace Northwind.DAL.Models
         /// </summary>
         [StringLength(24)]
         public string Phone { get => _Phone; set => _Phone = value; }
-        public virtual ICollection<Order> Orders { get => _Orders; set => _Orders = value; }
+        public virtual ICollection<Orders> Orders { get => _Orders; set => _Orders = value; }
+
+        /// <summary>
+        /// Batch state read by the DAL's Save(IList): "added", "modified" or "removed"; not a column.
+        /// </summary>
+        [NotMapped]
+        public string _state { get; set; }
     }
 }

@@ -1,0 +1,13 @@
+using System.Data.Entity.ModelConfiguration;
+
+namespace Northwind.Model.Mapping
+{
+    public class CategoriesMap : EntityTypeConfiguration<Categories>
+    {
+        public CategoriesMap()
+        {
+            this.ToTable("Categories");
+            this.HasKey(t => t.CategoryID);
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using System.Data.Entity.ModelConfiguration;
+
+namespace Northwind.Model.Mapping
+{
+    public class CustomersMap : EntityTypeConfiguration<Customers>
+    {
+        public CustomersMap()
+        {
+            this.ToTable("Customers");
+            this.HasKey(t => t.CustomerID);
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using System.Data.Entity.ModelConfiguration;
+
+namespace Northwind.Model.Mapping
+{
+    public class SuppliersMap : EntityTypeConfiguration<Suppliers>
+    {
+        public SuppliersMap()
+        {
+            this.ToTable("Suppliers");
+            this.HasKey(t => t.SupplierID);
+        }
+    }
+}

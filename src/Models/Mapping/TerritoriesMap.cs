@@ -1,0 +1,13 @@
+using System.Data.Entity.ModelConfiguration;
+
+namespace Northwind.Model.Mapping
+{
+    public class TerritoriesMap : EntityTypeConfiguration<Territories>
+    {
+        public TerritoriesMap()
+        {
+            this.ToTable("Territories");
+            this.HasKey(t => t.TerritoryID);
+        }
+    }
+}
