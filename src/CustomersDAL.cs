@@ -268,7 +268,7 @@ namespace Northwind.DAL
         {
             StringBuilder sqlBuilder = new StringBuilder("SELECT ");
             if (top > 0) sqlBuilder.AppendFormat(" TOP {0} ", top);
-            if (string.IsNullOrEmpty(selector) || selector == "*") sqlBuilder.Append(selector);
+            if (string.IsNullOrEmpty(selector) || selector == "*") sqlBuilder.Append("*");
             else sqlBuilder.Append(selector);
             sqlBuilder.AppendFormat(" FROM {0}", TableName);
             if(!string.IsNullOrEmpty(conditionSQL)) sqlBuilder.AppendFormat(" WHERE {0}", conditionSQL);
