@@ -38,6 +38,7 @@ namespace Northwind.DAL.Common
                 {
                     OutLogPath += "\\" + companyCode;
                 }
+                OutLogPath = OutLogPath.Replace('\\', Path.DirectorySeparatorChar);
                 if (!Directory.Exists(OutLogPath)) Directory.CreateDirectory(OutLogPath); 
  
             }
@@ -46,7 +47,7 @@ namespace Northwind.DAL.Common
             StreamWriter strwriter = null;
             try
             {
-                string filepath = OutLogPath + "\\" + DateTime.Now.ToString("yyyyMMdd") + ".log";
+                string filepath = Path.Combine(OutLogPath, DateTime.Now.ToString("yyyyMMdd") + ".log");
                 StringBuilder strLogInfo = new StringBuilder();
                 strLogInfo.Append("来源：");
                 strLogInfo.AppendLine(source);
