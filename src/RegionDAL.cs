@@ -262,7 +262,7 @@ namespace Northwind.DAL
             StringBuilder strSql = new StringBuilder("SELECT ");
             if (top > 0) strSql.AppendFormat(" TOP {0} ", top);
             if (string.IsNullOrEmpty(selector) || selector == "*")
-                strSql.Append(selector);
+                strSql.Append("*");
             else
                 strSql.Append(selector);
             strSql.AppendFormat(" FROM {0}", TableName);
