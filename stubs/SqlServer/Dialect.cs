@@ -23,10 +23,14 @@ namespace SqlServerStandIn
 
         private static readonly string[] StatementWords = { "SELECT", "INSERT", "UPDATE", "DELETE", "DECLARE" };
 
-        /// <summary>The schema script's identity columns become auto-numbered INTEGER keys.</summary>
+        /// <summary>
+        /// The schema script's identity columns become auto-numbered INTEGER keys, and real becomes
+        /// float4, since SQLite names a declared real REAL, as it names an expression's double.
+        /// </summary>
         public static string Schema(string script)
         {
-            return Regex.Replace(script, @"\bint\s+IDENTITY\s*\(\s*1\s*,\s*1\s*\)", "integer", RegexOptions.IgnoreCase);
+            script = Regex.Replace(script, @"\bint\s+IDENTITY\s*\(\s*1\s*,\s*1\s*\)", "integer", RegexOptions.IgnoreCase);
+            return Regex.Replace(script, @"\breal\b", "float4", RegexOptions.IgnoreCase);
         }
 
         public static List<string> Translate(string sql)

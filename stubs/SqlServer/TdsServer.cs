@@ -377,7 +377,7 @@ namespace SqlServerStandIn
 
         /// <summary>
         /// The SQL Server type a result column is sent as: from its declared type in the schema,
-        /// or, for an expression (SQLite then names the value's storage class in capitals), from its values.
+        /// or, for an expression (SQLite then names the value's storage class), from its values.
         /// </summary>
         private class Column
         {
@@ -405,7 +405,7 @@ namespace SqlServerStandIn
                 if (name == "bigint") return new Column { type = 0x26, size = 8 };
                 if (name == "int" || name == "integer") return new Column { type = 0x26, size = 4 };
                 if (name == "bit") return new Column { type = 0x68, size = 1 };
-                if (name == "real") return new Column { type = 0x6D, size = 4 };
+                if (name == "float4") return new Column { type = 0x6D, size = 4 };
                 if (name == "float") return new Column { type = 0x6D, size = 8 };
                 if (name.Contains("money") || name == "decimal" || name == "numeric") return new Column { type = 0x6E, size = 8 };
                 if (name.Contains("date")) return new Column { type = 0x6F, size = 8 };
