@@ -1,11 +1,14 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Data;
 using Northwind.Model;
 using Xunit;
 
 namespace Northwind.DAL.Tests
 {
-    // Job 3: Insert, GetOne, Save, Update, UpdateForm and Delete through each table's DAL.
+    // Job 3 through each table's DAL, and the SQL queries and paging (jobs 6 and 7), whose SQL each
+    // DAL writes with its own column list.
     [Collection("database")]
     public class RecordUpkeepTests
     {
@@ -84,6 +87,23 @@ namespace Northwind.DAL.Tests
             Assert.True(dal.Delete(Get(second, table.Key) + "," + Get(saved, table.Key)), dal.GetLastError());
             Assert.Null(dal.GetOne((dynamic)Get(second, table.Key)));
             Assert.Null(dal.GetOne((dynamic)Get(saved, table.Key)));
+        }
+
+        [Theory]
+        [MemberData(nameof(Tables))]
+        public void SqlQueriesReadTheRecord(Table table)
+        {
+            dynamic dal = table.Dal;
+            dynamic record = table.Make(table.Keys[2]);
+            Assert.True(dal.Insert(record), dal.GetLastError());
+            object key = Get(record, table.Key);
+            string keySql = table.Key + " = '" + key + "'";
+
+            Assert.Equal(key, Get(Assert.Single(dal.GetListUseSQL("[me]." + keySql, table.Key, 1)), table.Key));
+            Assert.Equal(key, ((DataRow)Assert.Single(((DataTable)dal.GetTableUseSQL(1, "*", keySql, null)).Rows))[table.Key]);
+            Assert.Equal(key, Assert.Single((IList<Hashtable>)dal.GetPages(10, 0, "[me]." + keySql, true, table.Key, 0)["data"])[table.Key]);
+
+            Assert.True(dal.Delete(key.ToString()), dal.GetLastError());
         }
     }
 }
