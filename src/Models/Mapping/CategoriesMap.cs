@@ -6,7 +6,6 @@ namespace Northwind.Model.Mapping
     {
         public CategoriesMap()
         {
-            this.ToTable("Categories");
             this.HasKey(t => t.CategoryID);
         }
     }

@@ -6,7 +6,6 @@ namespace Northwind.Model.Mapping
     {
         public CustomersMap()
         {
-            this.ToTable("Customers");
             this.HasKey(t => t.CustomerID);
         }
     }

@@ -6,7 +6,6 @@ namespace Northwind.Model.Mapping
     {
         public EmployeesMap()
         {
-            this.ToTable("Employees");
             this.HasKey(t => t.EmployeeID);
             this.HasOptional(t => t.Employee1)
                 .WithMany(t => t.Employees1)

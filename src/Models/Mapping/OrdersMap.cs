@@ -6,7 +6,6 @@ namespace Northwind.Model.Mapping
     {
         public OrdersMap()
         {
-            this.ToTable("Orders");
             this.HasKey(t => t.OrderID);
             this.HasOptional(t => t.Shipper)
                 .WithMany(t => t.Orders)

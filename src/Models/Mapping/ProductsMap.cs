@@ -6,7 +6,6 @@ namespace Northwind.Model.Mapping
     {
         public ProductsMap()
         {
-            this.ToTable("Products");
             this.HasKey(t => t.ProductID);
         }
     }

@@ -6,7 +6,6 @@ namespace Northwind.Model.Mapping
     {
         public ShippersMap()
         {
-            this.ToTable("Shippers");
             this.HasKey(t => t.ShipperID);
         }
     }

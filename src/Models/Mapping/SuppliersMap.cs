@@ -6,7 +6,6 @@ namespace Northwind.Model.Mapping
     {
         public SuppliersMap()
         {
-            this.ToTable("Suppliers");
             this.HasKey(t => t.SupplierID);
         }
     }

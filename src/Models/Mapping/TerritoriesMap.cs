@@ -6,7 +6,6 @@ namespace Northwind.Model.Mapping
     {
         public TerritoriesMap()
         {
-            this.ToTable("Territories");
             this.HasKey(t => t.TerritoryID);
         }
     }
