@@ -531,11 +531,9 @@ namespace SqlServerStandIn
                             return new DateTime(1, 1, 1).AddDays(Int(3)).AddTicks(time * (long)Math.Pow(10, 7 - scale));
                         }
                     case 0xE7: // NVARCHAR
-                    case 0xEF: // NCHAR
                     case 0xA5: // BIGVARBINARY
-                    case 0xAD: // BIGBINARY
                         {
-                            bool text = type == 0xE7 || type == 0xEF;
+                            bool text = type == 0xE7;
                             int max = UInt16();
                             if (text) Bytes(5);
                             byte[] bytes;
@@ -555,15 +553,12 @@ namespace SqlServerStandIn
                             }
                             return text ? Encoding.Unicode.GetString(bytes) : (object)bytes;
                         }
-                    case 0x63: // NTEXT
-                    case 0x22: // IMAGE
+                    case 0x63: // NTEXT: SqlClient sends a long statement text so
                         {
                             Int(4);
-                            if (type == 0x63) Bytes(5);
+                            Bytes(5);
                             int n = (int)Int(4);
-                            if (n == -1) return null;
-                            byte[] bytes = Bytes(n);
-                            return type == 0x63 ? Encoding.Unicode.GetString(bytes) : (object)bytes;
+                            return n == -1 ? null : Encoding.Unicode.GetString(Bytes(n));
                         }
                     default:
                         throw new NotSupportedException("Parameter type 0x" + type.ToString("X2") + " is not served by the SQL Server stand-in");
