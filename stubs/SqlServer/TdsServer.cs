@@ -403,13 +403,13 @@ namespace SqlServerStandIn
                 if (name == "tinyint") return new Column { type = 0x26, size = 1 };
                 if (name == "smallint") return new Column { type = 0x26, size = 2 };
                 if (name == "bigint") return new Column { type = 0x26, size = 8 };
-                if (name == "int" || name == "integer") return new Column { type = 0x26, size = 4 };
+                if (name == "int") return new Column { type = 0x26, size = 4 };
                 if (name == "bit") return new Column { type = 0x68, size = 1 };
                 if (name == "float4") return new Column { type = 0x6D, size = 4 };
                 if (name == "float") return new Column { type = 0x6D, size = 8 };
                 if (name.Contains("money") || name == "decimal" || name == "numeric") return new Column { type = 0x6E, size = 8 };
                 if (name.Contains("date")) return new Column { type = 0x6F, size = 8 };
-                if (name == "image" || name.Contains("binary") || name == "blob") return new Column { type = 0xA5 };
+                if (name == "image" || name.Contains("binary")) return new Column { type = 0xA5 };
                 return new Column { type = 0xE7 };
             }
 
