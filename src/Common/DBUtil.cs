@@ -105,25 +105,31 @@ namespace Northwind.DAL.Common
             SqlDataReader myReader = GetDataReader(stringSql);
             if (myReader != null)
             {
-                while (myReader.Read()) // 读取每行
+                try
                 {
-                    Hashtable row = new Hashtable();
-                    for (int i = 0; i < myReader.FieldCount; i++)	// 读取单元格
+                    while (myReader.Read()) // 读取每行
                     {
-                        object obj = myReader.GetValue(i);
-                        if (obj.GetType() == typeof(System.DBNull))
-                            obj = null;
-                        row[myReader.GetName(i)] = obj;											// 键值1 = 值                            
+                        Hashtable row = new Hashtable();
+                        for (int i = 0; i < myReader.FieldCount; i++)	// 读取单元格
+                        {
+                            object obj = myReader.GetValue(i);
+                            if (obj.GetType() == typeof(System.DBNull))
+                                obj = null;
+                            row[myReader.GetName(i)] = obj;											// 键值1 = 值                            
+                        }
+                        ListRows.Add(row);
                     }
-                    ListRows.Add(row);
+                    if (myReader.NextResult())// 转到Count结果集。如果启用RecordsAffected 参数。
+                    {
+                        if (myReader.Read())
+                            total = (int)myReader[0];
+                    }
                 }
-                if (myReader.NextResult())// 转到Count结果集。如果启用RecordsAffected 参数。
+                finally
                 {
-                    if (myReader.Read())
-                        total = (int)myReader[0];
+                    myReader.Close();
+                    myReader.Dispose();
                 }
-                myReader.Close();
-                myReader.Dispose();
             }
 
             return ListRows;
@@ -260,12 +266,21 @@ namespace Northwind.DAL.Common
         /// <returns></returns>
         public static SqlDataReader GetDataReader(string sql, Hashtable args)
         {
-            OpenConn();
+            SqlConnection conn = new SqlConnection(connectionString);
             SqlCommand cmd = new SqlCommand(sql, conn);
-            if (args != null)
-                SetArgs(args, cmd);
+            try
+            {
+                conn.Open();
+                if (args != null)
+                    SetArgs(args, cmd);
 
-            return cmd.ExecuteReader(CommandBehavior.CloseConnection);
+                return cmd.ExecuteReader(CommandBehavior.CloseConnection);
+            }
+            catch
+            {
+                conn.Close();
+                throw;
+            }
         }
         /// <summary>
         /// 操作语句
@@ -286,7 +301,7 @@ namespace Northwind.DAL.Common
         {
             using (SqlConnection conn = new SqlConnection(connectionString))
             {
-                SqlCommand cmd = new SqlCommand(sql,conn);
+                using SqlCommand cmd = new SqlCommand(sql,conn);
                 try
                 {
                     conn.Open();

@@ -15,31 +15,32 @@ namespace Northwind.DAL.Common
         /// </summary> 
         public static bool CreateLog(string logInfo, string source, string method = "", string companyCode = "", string forder = "oa")
         {
-            if (string.IsNullOrEmpty(OutLogPath))
+            string logPath = OutLogPath;
+            if (string.IsNullOrEmpty(logPath))
             {
-                OutLogPath = ConfigurationManager.AppSettings["WebRoot"];
+                logPath = ConfigurationManager.AppSettings["WebRoot"];
 
-                if (string.IsNullOrEmpty(OutLogPath)) return false;
+                if (string.IsNullOrEmpty(logPath)) return false;
 
-                if (!OutLogPath.EndsWith("\\"))
+                if (!logPath.EndsWith("\\"))
                 {
-                    OutLogPath += "\\";
+                    logPath += "\\";
                 }
                 if (!string.IsNullOrEmpty(forder))
                 {
                     if (forder.StartsWith("\\")) forder = forder.Substring(1);
 
-                    OutLogPath += forder;
+                    logPath += forder;
                 }
-                if (!OutLogPath.EndsWith("\\"))
-                    OutLogPath += "\\";
-                OutLogPath += errorFolder;
+                if (!logPath.EndsWith("\\"))
+                    logPath += "\\";
+                logPath += errorFolder;
                 if (!string.IsNullOrEmpty(companyCode))
                 {
-                    OutLogPath += "\\" + companyCode;
+                    logPath += "\\" + companyCode;
                 }
-                OutLogPath = OutLogPath.Replace('\\', Path.DirectorySeparatorChar);
-                if (!Directory.Exists(OutLogPath)) Directory.CreateDirectory(OutLogPath); 
+                logPath = logPath.Replace('\\', Path.DirectorySeparatorChar);
+                if (!Directory.Exists(logPath)) Directory.CreateDirectory(logPath); 
  
             }
 
@@ -47,7 +48,7 @@ namespace Northwind.DAL.Common
             StreamWriter strwriter = null;
             try
             {
-                string filepath = Path.Combine(OutLogPath, DateTime.Now.ToString("yyyyMMdd") + ".log");
+                string filepath = Path.Combine(logPath, DateTime.Now.ToString("yyyyMMdd") + ".log");
                 StringBuilder strLogInfo = new StringBuilder();
                 strLogInfo.Append("来源：");
                 strLogInfo.AppendLine(source);
@@ -61,10 +62,12 @@ namespace Northwind.DAL.Common
                 strLogInfo.Append("信息：");
                 strLogInfo.AppendLine(logInfo);
                 strLogInfo.AppendLine("--------");
-                strwriter = new StreamWriter(filepath, true, encoding);
-                strwriter.Write(strLogInfo.ToString());
-                strwriter.Flush();
-                strwriter.Close();
+                using (strwriter = new StreamWriter(filepath, true, encoding))
+                {
+                    strwriter.Write(strLogInfo.ToString());
+                    strwriter.Flush();
+                    strwriter.Close();
+                }
 
             }
             catch

@@ -44,5 +44,34 @@ namespace Northwind.DAL.Tests
             Assert.Equal(0, DBUtil.Execute("UPDATE Shippers SET NoSuchColumn = 1"));
             Assert.Contains("NoSuchColumn", DBUtil.GetLastError());
         }
+
+        [Fact]
+        public void ReadersDoNotShareOneConnection()
+        {
+            using (var first = DBUtil.GetDataReader("SELECT 1"))
+            using (var second = DBUtil.GetDataReader("SELECT 2"))
+            {
+                Assert.True(first.Read() && second.Read());
+                Assert.Equal(3, first.GetInt32(0) + second.GetInt32(0));
+            }
+        }
+
+        [Fact]
+        public void AFailedGetPagesGivesItsConnectionBack()
+        {
+            string connectionString = DBUtil.connectionString;
+            DBUtil.connectionString += ";Max Pool Size=1;Connect Timeout=3";
+            try
+            {
+                int total;
+                Assert.Throws<System.Data.SqlClient.SqlException>(() => DBUtil.GetPages(2, 0, "SELECT * FROM Region", "SELECT NoSuchColumn FROM Region", " ORDER BY RegionID", out total));
+                using (var reader = DBUtil.GetDataReader("SELECT 1"))
+                    Assert.True(reader.Read());
+            }
+            finally
+            {
+                DBUtil.connectionString = connectionString;
+            }
+        }
     }
 }

@@ -152,6 +152,8 @@ namespace Northwind.DAL.Tests
             Assert.False(dal.Insert(new Customers { CustomerID = "NONAM" }));
             Assert.Equal("属性CompanyName错误：The نام شرکت field is required.", dal.GetLastError());
             Assert.Contains(dal.GetLastError(), File.ReadAllText(log));
+            Assert.True(Common.LogHelper.CreateLog("Acme only", "JobTests", "", "Acme"));
+            Assert.Contains("Acme only", File.ReadAllText(Path.Combine(Path.GetDirectoryName(log), "Acme", Path.GetFileName(log))));
 
             Assert.False(dal.Update(new Customers { CustomerID = "GHOST", CompanyName = "Nobody" }));
             Assert.Contains("target record not found", dal.GetLastError());
