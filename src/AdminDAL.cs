@@ -206,7 +206,7 @@ namespace  Northwind.DAL
 		{
 			using(NorthwindContext db=new NorthwindContext())
 			{
-				var results = db.Admins.Where(conditionLinq);
+				var results = string.IsNullOrEmpty(conditionLinq) ? db.Admins : db.Admins.Where(conditionLinq);
 				if (!string.IsNullOrEmpty(order))
 				{
 					results = results.OrderBy(order);
@@ -630,7 +630,7 @@ namespace  Northwind.DAL
                 bool isOk = false;
                 int _Key;
                 Northwind.Model.Admin model;
-                if (Keys.IndexOf(",") < 1)
+                if (Keys.IndexOf(",") < 0)
                 {
                     _Key = Convert.ToInt32(Keys);
 					model= db.Admins.Find(_Key);
@@ -646,7 +646,7 @@ namespace  Northwind.DAL
                 }
                 else
                 {
-                    string[] arrKeys = Keys.Split(',');
+                    string[] arrKeys = Keys.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                     int len = arrKeys.Length;
                     for (int i = len - 1; i >= 0; i--)
                     {
@@ -740,13 +740,14 @@ namespace  Northwind.DAL
                         db.Admins.Remove(db.Admins.Attach(info));
                         cnt++;
                     }
-                    info._state = "null";
                 }
                 try
                 {
                     if (cnt > 0)
                     {
-                        return db.SaveChanges() > 0;
+                        bool saved = db.SaveChanges() > 0;
+                        foreach (var m in models) m._state = null; //保存成功后清空_state
+                        return saved;
                     }
                     else
                     {

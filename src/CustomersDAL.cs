@@ -117,7 +117,7 @@ namespace Northwind.DAL
         {
             using (NorthwindContext context = new NorthwindContext())
             {
-                IQueryable<Customers> iq = context.Customerss.Where(conditionLinq);
+                IQueryable<Customers> iq = string.IsNullOrEmpty(conditionLinq) ? context.Customerss : context.Customerss.Where(conditionLinq);
 
                 if (!string.IsNullOrEmpty(order))
                 {
@@ -549,7 +549,7 @@ namespace Northwind.DAL
             {
                 bool bChanged = false;
 
-                if (Keys.IndexOf(",") < 1)//测试是否带有多个主键ID,如果没有则直接更新
+                if (Keys.IndexOf(",") < 0)//测试是否带有多个主键ID,如果没有则直接更新
                 {
                     string id = Keys;
                     Customers model = context.Customerss.Find(id);
@@ -622,7 +622,7 @@ namespace Northwind.DAL
         {
             if (model == null) return false;
 
-            if (model.CustomerID == "")
+            if (model.CustomerID == "" || GetOne(model.CustomerID) == null)
             {
                 return this.Insert(model);
             }
@@ -666,14 +666,15 @@ namespace Northwind.DAL
                         context.Customerss.Remove(context.Customerss.Attach(model));
                         iCount++;
                     }
-                    model._state = "null";
                 }
 
                 try
                 {
                     if (iCount > 0)
                     {
-                        return context.SaveChanges() > 0;
+                        bool saved = context.SaveChanges() > 0;
+                        foreach (var m in models) m._state = null; //保存成功后清空_state
+                        return saved;
                     }
                     else
                     {

@@ -99,7 +99,7 @@ namespace Northwind.DAL
             using (NorthwindContext db = new NorthwindContext())
             {
                 //where and orderby
-                var q1=db.Employeess.Where(conditionLinq);
+                var q1=string.IsNullOrEmpty(conditionLinq) ? db.Employeess : db.Employeess.Where(conditionLinq);
                 if (!String.IsNullOrEmpty(order))
                 {
                     q1=q1.OrderBy(order);
@@ -478,7 +478,7 @@ namespace Northwind.DAL
             using (NorthwindContext db = new NorthwindContext())
             {
                 bool bDelete = false;
-                if (Keys.IndexOf(",") < 1)
+                if (Keys.IndexOf(",") < 0)
                 {
                     int EmployeeID = Convert.ToInt32(Keys);
                     Employees deleteEmployees = db.Employeess.Find(EmployeeID);
@@ -494,7 +494,7 @@ namespace Northwind.DAL
                 }
                 else
                 {
-                    string[] Keys1 = Keys.Split(new char[] { ',' });
+                    string[] Keys1 = Keys.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                     for (int i = Keys1.Length - 1; i >= 0; i--)
                     {
                         int EmployeeID = Convert.ToInt32(Keys1[i]);
@@ -585,13 +585,14 @@ namespace Northwind.DAL
                         db.Employeess.Remove(db.Employeess.Attach(model));
                         Counter++;
                     }
-                    model._state = "null";
                 }
                 try
                 {
                     if (Counter > 0)
                     {
-                        return (db.SaveChanges() > 0);
+                        bool saved = (db.SaveChanges() > 0);
+                        foreach (var m in models) m._state = null; //保存成功后清空_state
+                        return saved;
                     }
                     else
                     {

@@ -111,7 +111,7 @@ namespace Northwind.DAL
 		{
             using (NorthwindContext db = new NorthwindContext())
 			{
-				var source = db.OrderDetailss.Where(conditionLinq);
+				var source = string.IsNullOrEmpty(conditionLinq) ? db.OrderDetailss : db.OrderDetailss.Where(conditionLinq);
 				if (!string.IsNullOrEmpty(order))
 				{
 					source = source.OrderBy(order);
@@ -537,7 +537,7 @@ namespace Northwind.DAL
 				bool bDataChanged = false;
 				Northwind.Model.OrderDetails model = null;
 
-				if (Keys.IndexOf(",") < 1)
+				if (Keys.IndexOf(",") < 0)
 				{
                 	OrderID = System.Convert.ToInt32(Keys);
 					model = db.OrderDetailss.FirstOrDefault(d => d.OrderID == OrderID);
@@ -553,7 +553,7 @@ namespace Northwind.DAL
 				}
 				else
 				{
-					var idList = Keys.Split(',');
+					var idList = Keys.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 					for (int i = idList.Length - 1; i >= 0; i--)
 					{
 						OrderID = System.Convert.ToInt32(idList[i]);
@@ -606,7 +606,7 @@ namespace Northwind.DAL
 		{
 			if (model == null)
 				return false;
-			if (model.OrderID == 0) //判定主键为0
+			if (model.OrderID == 0 || GetList(d => d.OrderID == model.OrderID && d.ProductID == model.ProductID).Count == 0) //判定主键为0或记录不存在
 			{
 				return Insert(model);
 			}
@@ -650,13 +650,14 @@ namespace Northwind.DAL
                         db.OrderDetailss.Remove(db.OrderDetailss.Attach(model));
 						Records++;
 					}
-					model._state = "null";
 				}
 				try
 				{
 					if (Records > 0)
 					{
-						return db.SaveChanges() > 0;
+						bool saved = db.SaveChanges() > 0;
+						foreach (var m in models) m._state = null; //保存成功后清空_state
+						return saved;
 					}
 					else
 					{

@@ -87,7 +87,7 @@ namespace Northwind.DAL
         {
             using (NorthwindContext db = new NorthwindContext())
             {
-                IQueryable<Orders> queryResult = db.Orderss.Where(conditionLinq);
+                IQueryable<Orders> queryResult = string.IsNullOrEmpty(conditionLinq) ? db.Orderss : db.Orderss.Where(conditionLinq);
                 if (!string.IsNullOrEmpty(order)) queryResult = queryResult.OrderBy(order);
                 if (top > 0) queryResult = queryResult.Take(top);
                 IQueryable query = queryResult.Select(selector);
@@ -416,7 +416,7 @@ namespace Northwind.DAL
             using (NorthwindContext db = new NorthwindContext())
             {
                 bool bSign = false;
-                if (Keys.IndexOf(",") < 1)
+                if (Keys.IndexOf(",") < 0)
                 {
                     int key = Convert.ToInt32(Keys);
                     Orders model = db.Orderss.Find(key);
@@ -432,7 +432,7 @@ namespace Northwind.DAL
                 }
                 else//多个删除，只是拼个集合，效果是只是没有路径
                 {
-                    string[] vals = Keys.Split(',');//多个
+                    string[] vals = Keys.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);//多个
                     for (int i = vals.Length - 1; i >= 0; i--)
                     {
                         int key = Convert.ToInt32(vals[i]);
@@ -514,14 +514,13 @@ namespace Northwind.DAL
                         entity.Orderss.Remove( entity.Orderss.Attach(one));
                         num++;
                     }
-                    //设置为Null
-                    one._state = "null";
                 }
                 try
                 {
                     if (num > 0)
                     {
                         int ret = entity.SaveChanges();
+                        foreach (var m in models) m._state = null; //保存成功后清空_state
                         return ret > 0;
                     }
                     strLastErr = "没有需要更新的数据";

@@ -79,7 +79,7 @@ namespace Northwind.DAL
 		{
             using (NorthwindContext dbContext = new NorthwindContext())
              {
-			var q = dbContext.Productss.Where(conditionLinq);
+			var q = string.IsNullOrEmpty(conditionLinq) ? dbContext.Productss : dbContext.Productss.Where(conditionLinq);
 			if (!string.IsNullOrEmpty(order))
 				q = q.OrderBy(order);
 			if (top > 0)
@@ -428,7 +428,7 @@ namespace Northwind.DAL
                 int id;
                 Northwind.Model.Products model;
 
-                if (Keys.IndexOf(",") < 1)
+                if (Keys.IndexOf(",") < 0)
                 {
                     id = System.Convert.ToInt32(Keys);
                     model = entityDB.Productss.Find(id);
@@ -444,7 +444,7 @@ namespace Northwind.DAL
                 }
                 else
                 {
-                    string[] tempKeys = Keys.Split(',');
+                    string[] tempKeys = Keys.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                     for (int i = tempKeys.Length - 1; i >= 0; i--)
                     {
                         id = System.Convert.ToInt32(tempKeys[i]);
@@ -527,14 +527,15 @@ namespace Northwind.DAL
 						entityDB.Productss.Remove(entityDB.Productss.Attach(model));
 						nEffect++;
 					}
-					model._state = "null";
                 }//for
                
                 try
                 {
 					if (nEffect > 0)
 					{
-		                   return entityDB.SaveChanges() > 0;
+		                   bool saved = entityDB.SaveChanges() > 0;
+		                   foreach (var m in models) m._state = null; //保存成功后清空_state
+		                   return saved;
 					}
 					else
 					{

@@ -116,7 +116,7 @@ namespace Northwind.DAL
             using (NorthwindContext dbContext = new NorthwindContext())
             {
                 //获取指定条件的集合
-                var query = dbContext.Regions.Where(conditionLinq);
+                var query = string.IsNullOrEmpty(conditionLinq) ? dbContext.Regions : dbContext.Regions.Where(conditionLinq);
                 //排序
 
                 if (!string.IsNullOrEmpty(order))
@@ -522,7 +522,7 @@ namespace Northwind.DAL
             {
                 bool bRet = false; int keyVal;
 
-                if (Keys.IndexOf(",") < 1)
+                if (Keys.IndexOf(",") < 0)
                 {
                     keyVal = Convert.ToInt32(Keys);
                     var model = dbContext.Regions.Find(keyVal);
@@ -540,7 +540,7 @@ namespace Northwind.DAL
                 }
                 else
                 {
-                    string[] arrKeys = Keys.Split(',');
+                    string[] arrKeys = Keys.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 
                     for (int i = arrKeys.Length - 1; i >= 0; i--)
                     {
@@ -589,13 +589,13 @@ namespace Northwind.DAL
         /// <summary>
         /// 根据主键更新or插入。
         /// 如果主键为:GUID时，要判断其Guid属性，若为空则插入，不为空更新；
-        /// 如主键为:代码，自增量时，判断KeyVal属性为0时，主键为0则插入,不为0则更新；
+        /// 如主键为:代码，自增量时，判断KeyVal属性为0时，主键为0或记录不存在则插入,否则更新；
         /// </summary>
         public bool Save(Northwind.Model.Region model)
         {
             if (model == null) return false;
 
-                                    if (model.RegionID == 0)
+                                    if (model.RegionID == 0 || GetOne(model.RegionID) == null)
             {
                 return Insert(model);
             }
@@ -640,13 +640,13 @@ namespace Northwind.DAL
                         iNum++;
                     }
 
-                    model._state = "null";
                 }
                 try
                 {
                     if (iNum > 0)
                     {
                         int iRet = dbContext.SaveChanges();
+                        foreach (var m in models) m._state = null; //保存成功后清空_state
                         return iRet > 0;
                     }
                     else

@@ -503,7 +503,7 @@ namespace Northwind.DAL
             {
                 bool flag = false;
                 Shippers model;
-                if (Keys.IndexOf(",") < 1)
+                if (Keys.IndexOf(",") < 0)
                 {
                     int _keys = Convert.ToInt32(Keys);
 
@@ -521,7 +521,7 @@ namespace Northwind.DAL
                 }
                 else
                 {
-                    string[] _Keys = Keys.Split(',');
+                    string[] _Keys = Keys.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                     for (int i = _Keys.Length - 1; i >= 0; i--)
                     {
                         int _keys = Convert.ToInt32(_Keys[i]);
@@ -626,7 +626,6 @@ namespace Northwind.DAL
                         context.Shipperss.Remove(context.Shipperss.Attach(s));
                         cc++;
                     }
-                    s._state = "null";
 
                 }
 
@@ -634,7 +633,9 @@ namespace Northwind.DAL
                 {
                     if (cc > 0)
                     {
-                        return (context.SaveChanges() > 0 ? true : false);
+                        bool saved = (context.SaveChanges() > 0 ? true : false);
+                        foreach (var m in models) m._state = null; //保存成功后清空_state
+                        return saved;
                     }
                     strLastErr = "没有需要更新的数据";
                     return false;

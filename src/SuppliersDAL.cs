@@ -539,7 +539,7 @@ namespace Northwind.DAL
             using (NorthwindContext context = new NorthwindContext())
             {
                 bool hasNeedSave = false;
-                if (Keys.IndexOf(",") < 1)//没有","是单一对象
+                if (Keys.IndexOf(",") < 0)//没有","是单一对象
                 {
                     int ID = Convert.ToInt32(Keys);
                     Suppliers model = context.Supplierss.Find(ID);
@@ -556,7 +556,7 @@ namespace Northwind.DAL
                 }
                 else//多个对象，用 , 分割
                 {
-                    string[] strKeys = Keys.Split(',');
+                    string[] strKeys = Keys.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                     for (int i = strKeys.Length - 1; i >= 0; i--)
                     {
                         int ID = Convert.ToInt32(strKeys[i]);
@@ -627,7 +627,7 @@ namespace Northwind.DAL
         /// removed删除
         /// modified修改
         /// 更新成功后,后台执行如下操作清空model._state的值)
-        ///_common._state ="null";
+        ///_common._state = null;
         /// </summary>
         /// <param name="models">Suppliers集合</param>
         /// <returns>成功返回true,失败返回false；具体错误信息，请调用GetLastError()方法。</returns>
@@ -664,14 +664,15 @@ namespace Northwind.DAL
                         context.Supplierss.Remove(context.Supplierss.Attach(model));
                         count++;
                     }
-                    model._state = "null";
                 }
                 
                 try
                 {
                     if (count > 0)
                     {
-                        return context.SaveChanges() > 0; 
+                        bool saved = context.SaveChanges() > 0;
+                        foreach (var m in models) m._state = null; //保存成功后清空_state
+                        return saved;
                     }
                     else
                     {

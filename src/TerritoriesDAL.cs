@@ -111,7 +111,7 @@ namespace Northwind.DAL
         {
             using (NorthwindContext ctx = new NorthwindContext())
             {
-                IQueryable<Northwind.Model.Territories> temp = ctx.Territoriess.Where(conditionLinq);
+                IQueryable<Northwind.Model.Territories> temp = string.IsNullOrEmpty(conditionLinq) ? ctx.Territoriess : ctx.Territoriess.Where(conditionLinq);
                 if (!string.IsNullOrEmpty(order))
                 {
                     temp = temp.OrderBy(order);
@@ -527,7 +527,7 @@ namespace Northwind.DAL
 
                 Northwind.Model.Territories tmp;
 
-                if (Keys.IndexOf(",") < 1)
+                if (Keys.IndexOf(",") < 0)
                 {
                     TerritoryID = Keys;
                     tmp = myCtx.Territoriess.Find(TerritoryID);
@@ -598,7 +598,7 @@ namespace Northwind.DAL
         {
             if (model == null)
                 return false;
-            if (model.TerritoryID == "")
+            if (model.TerritoryID == "" || GetOne(model.TerritoryID) == null)
             {
                 return Insert(model);
             }
@@ -639,13 +639,14 @@ namespace Northwind.DAL
                         ctx.Territoriess.Remove(ctx.Territoriess.Attach(item));
                         isOk++;
                     }
-                    item._state = "null";
                 }
                 try
                 {
                     if (isOk > 0)
                     {
-                        return ctx.SaveChanges() > 0;
+                        bool saved = ctx.SaveChanges() > 0;
+                        foreach (var m in models) m._state = null; //保存成功后清空_state
+                        return saved;
                     }
                     strLastErr = "没有需要更新的数据";
                     return false;

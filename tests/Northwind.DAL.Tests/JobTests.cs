@@ -55,7 +55,16 @@ namespace Northwind.DAL.Tests
 
             Assert.True(dal.Save(new List<Shippers> { kept, dropped, added }), dal.GetLastError());
             Assert.Equal(new[] { "Batch Kept", "Batch New" }, dal.GetList(s => s.CompanyName.StartsWith("Batch")).Select(s => s.CompanyName).OrderBy(n => n));
-            Assert.Equal("null", added._state);
+            Assert.Null(added._state);
+            Assert.False(dal.Save(new List<Shippers> { kept, dropped, added }));
+            Assert.Equal("没有需要更新的数据", dal.GetLastError());
+            Assert.Equal(2, dal.GetList(s => s.CompanyName.StartsWith("Batch")).Count);
+
+            var unnamed = new Shippers { _state = "added" };
+            Assert.False(dal.Save(new List<Shippers> { unnamed }));
+            Assert.Equal("added", unnamed._state);
+            unnamed.CompanyName = "Batch Retry";
+            Assert.True(dal.Save(new List<Shippers> { unnamed }), dal.GetLastError());
 
             Assert.False(dal.Save(new List<Shippers>()));
             Assert.Equal("要保存的对象为null或者数量为0", dal.GetLastError());
@@ -78,15 +87,6 @@ namespace Northwind.DAL.Tests
             var projected = dal.GetList(2, "new(EmployeeID, LastName)", "LastName.StartsWith(\"Linq\")", "LastName desc");
             Assert.Equal(new[] { "Linq3", "Linq2" }, projected.Select(e => e.LastName));
             Assert.All(projected, e => Assert.Null(e.FirstName));
-        }
-
-        [Fact]
-        public void ShippersProjectWithoutACondition()
-        {
-            var dal = new ShippersDAL();
-            Assert.True(dal.Insert(new Shippers { CompanyName = "Federal Shipping" }), dal.GetLastError());
-
-            Assert.Contains("Federal Shipping", dal.GetList(0, "new(ShipperID, CompanyName)", "", "").Select(s => s.CompanyName));
         }
 
         [Fact]

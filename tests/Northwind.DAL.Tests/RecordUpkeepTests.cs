@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using Northwind.Model;
 using Xunit;
 
@@ -60,10 +61,11 @@ namespace Northwind.DAL.Tests
             dynamic first = table.Make(table.Keys[1]), second = table.Make(table.Keys[2]), saved = table.Make(table.Keys[0]);
 
             Assert.True(dal.Insert(first), dal.GetLastError());
-            Assert.True(dal.Insert(second), dal.GetLastError());
+            Assert.True(dal.Save(second), dal.GetLastError()); // new key: Save inserts
             Assert.True(dal.Save(saved), dal.GetLastError()); // empty key: Save inserts
             object key = Get(first, table.Key);
             Assert.NotEqual(Get(first, table.Key), Get(second, table.Key));
+            Assert.Contains(key, ((IEnumerable<object>)dal.GetList(0, "new(" + table.Key + ")", "", "")).Select(m => Get(m, table.Key)));
 
             dynamic read = dal.GetOne((dynamic)key);
             Assert.Equal(Get(first, table.Field), Get(read, table.Field));
@@ -84,7 +86,7 @@ namespace Northwind.DAL.Tests
 
             Assert.True(dal.Delete(key.ToString()), dal.GetLastError());
             Assert.Null(dal.GetOne((dynamic)key));
-            Assert.True(dal.Delete(Get(second, table.Key) + "," + Get(saved, table.Key)), dal.GetLastError());
+            Assert.True(dal.Delete("," + Get(second, table.Key) + "," + Get(saved, table.Key) + ","), dal.GetLastError());
             Assert.Null(dal.GetOne((dynamic)Get(second, table.Key)));
             Assert.Null(dal.GetOne((dynamic)Get(saved, table.Key)));
         }
