@@ -118,8 +118,8 @@ namespace Northwind.DAL{
                 _repo=new SubSonicRepository<Product>(_db);
             }
             tbl=_repo.GetTable();
-            // A record counts as new until Add succeeds or Load reads a row, so Save inserts
-            // rather than updates until then.
+            // A record counts as new until Add succeeds, Load reads a row or SingleOrDefault
+            // returns it, so Save inserts rather than updates until then.
             _isNew=true;
         }
         
@@ -185,6 +185,7 @@ namespace Northwind.DAL{
                 // Marking the record as loaded makes later property sets register as dirty
                 // columns, so a following Update has something to write.
                 single.SetIsLoaded(true);
+                single.SetIsNew(false);
             }
             return single;
         }
@@ -199,6 +200,7 @@ namespace Northwind.DAL{
             if(results.Count()>0){
                 single=results.ToList<Product>()[0];
                 single.SetIsLoaded(true);
+                single.SetIsNew(false);
             }
             return single;
         }
@@ -812,7 +814,10 @@ namespace Northwind.DAL{
 		    // loaded.
 		    this.ModifiedBy = System.Environment.UserName;
 		    this.ModifiedOn = System.DateTime.Now;
-			if (_dirtyColumns.Count > 0)_repo.Update(this,provider);
+			if (_dirtyColumns.Count > 0){
+			    _repo.Update(this,provider);
+			    _dirtyColumns.Clear();
+			}
 			
 		}
 		/// <summary>
@@ -1010,17 +1015,16 @@ namespace Northwind.DAL{
                     _isNew = false;
                     _isLoaded = true;
                 } catch {
-                   // If the load fails, the record is marked unloaded before the exception is
-                   // rethrown. Fields already copied keep their values.
+                   // If the load fails, the record is marked unloaded and the reader closed if asked
+                   // before the exception is rethrown. Fields already copied keep their values.
                    _isLoaded = false;
+                   if (closeReader) rdr.Dispose();
                    throw;
                 }
             }else{
                _isLoaded = false;
             }
 
-            // This line is reached only when no exception occurred, so a failed load leaves the
-            // reader open even when closeReader is true.
             if (closeReader) rdr.Dispose();
         }
         #endregion

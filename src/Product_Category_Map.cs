@@ -122,6 +122,7 @@ namespace Northwind.DAL {
             if(results.Count() > 0) {
                 single = results.ToList()[0];
                 single.SetIsLoaded(true);
+                single.SetIsNew(false);
             }
             return single;
         }
@@ -132,6 +133,7 @@ namespace Northwind.DAL {
             if(results.Count() > 0) {
                 single = results.ToList()[0];
                 single.SetIsLoaded(true);
+                single.SetIsNew(false);
             }
             return single;
         }
@@ -275,7 +277,10 @@ namespace Northwind.DAL {
             Update(_db.DataProvider);
         }
         public void Update(IDataProvider provider) {
-            if (_dirtyColumns.Count > 0) _repo.Update(this, provider);
+            if (_dirtyColumns.Count > 0) {
+                _repo.Update(this, provider);
+                _dirtyColumns.Clear();
+            }
         }
         public void Add() {
             Add(_db.DataProvider);
@@ -320,6 +325,7 @@ namespace Northwind.DAL {
                     this._isLoaded = true;
                 } catch {
                     this._isLoaded = false;
+                    if (closeReader) rdr.Dispose();
                     throw;
                 }
             } else {
