@@ -293,6 +293,7 @@ namespace Northwind.DAL
 
 				if (pageSize < 1) pageSize = 10;
 				if (pageIndex < 0) pageIndex = 0;
+				if (string.IsNullOrEmpty(propertyName)) propertyName = "OrderID " + (isAsc ? "ASC" : "DESC") + ", ProductID";
 				
 				IQueryable<Northwind.Model.OrderDetails> list;
 				if (string.IsNullOrEmpty(conditionLinq))

@@ -224,6 +224,7 @@ namespace Northwind.DAL
                 total = 0;
                 if (pageSize < 1) pageSize = 10;
                 if (pageIndex < 0) pageIndex = 0;
+                if (string.IsNullOrEmpty(propertyName)) propertyName = "OrderID";
                 IQueryable<Orders> queryResult;
                 if (string.IsNullOrEmpty(conditionLinq))
                 {

@@ -215,6 +215,7 @@ namespace Northwind.DAL
 				total = 0;
 				if (pageSize < 1) pageSize = 10;
 				if (pageIndex < 0) pageIndex = 0;
+				if (string.IsNullOrEmpty(propertyName)) propertyName = "ProductID";
 				
 				IQueryable<Northwind.Model.Products> result;
 				//所有

@@ -292,6 +292,7 @@ namespace Northwind.DAL
                 total = 0;
                 if (pageSize < 1) pageSize = 10;
                 if (pageIndex < 0) pageIndex = 0;
+                if (string.IsNullOrEmpty(propertyName)) propertyName = "RegionID";
 
                 IQueryable<Northwind.Model.Region> query = dbContext.Regions;
 

@@ -255,6 +255,8 @@ namespace Northwind.DAL
                     pageSize = 10;
                 if (pageIndex < 0)
                     pageIndex = 0;
+                if (string.IsNullOrEmpty(propertyName))
+                    propertyName = "ShipperID";
                 IQueryable<Shippers> allmodels;
                 if (string.IsNullOrEmpty(conditionLinq))
                 {

@@ -277,7 +277,7 @@ namespace Northwind.DAL
 		/// <param name="pageSize">记录数量大小</param>
 		/// <param name="pageIndex">当前页数，范围从0开始</param>
 		/// <param name="isAsc">是否升序</param>
-		/// <param name="propertyName">排序属性(不能为空)</param>
+		/// <param name="propertyName">排序属性(为空时按主键)</param>
 		/// <param name="conditionLinq">查询条件LINQ形式的(为null或者""全部)</param>
 		/// <param name="total">返回总记录数</param>
 		/// <returns>成功返回一组对象</returns>
@@ -289,6 +289,7 @@ namespace Northwind.DAL
                 total = 0;
                 if (pageSize < 1) pageSize = 10;
                 if (pageIndex < 0) pageIndex = 0;
+                if (string.IsNullOrEmpty(propertyName)) propertyName = "SupplierID";
                 IQueryable<Suppliers> tempModel;
                 if (string.IsNullOrEmpty(conditionLinq))
                 {

@@ -276,6 +276,8 @@ namespace Northwind.DAL
                     pageSize = 10;
                 if (pageIndex < 0)
                     pageIndex = 0;
+                if (string.IsNullOrEmpty(propertyName))
+                    propertyName = "TerritoryID";
 
                 IQueryable<Northwind.Model.Territories> list;
 
