@@ -99,12 +99,12 @@ namespace  Northwind.DAL
         /// <summary>
         /// 修改当前用户密码
         /// </summary>
-        public bool ChengedPwd(string UserName, string PassWord,string OldPassWord)
+        public bool ChengedPwd(string UserName, string PassWord,string NewPassWord)
         {
             Admin model = Exists(UserName, PassWord);
             if (model != null)
             {
-                model.PassWord = OldPassWord;
+                model.PassWord = NewPassWord;
                 return UpdateForm(model, new string[] { "PassWord" });
             }
             else

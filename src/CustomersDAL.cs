@@ -228,7 +228,7 @@ namespace Northwind.DAL
 
             DataTable dt = DBUtil.GetDataTable(strSQL);//查询数据
 
-            IList<Customers> reslults = new List<Customers>();
+            IList<Customers> results = new List<Customers>();
             if (dt != null && dt.Rows.Count > 0)
             {
                 PropertyInfo pi = null;
@@ -251,10 +251,10 @@ namespace Northwind.DAL
                             }
                         }
                     }
-                    reslults.Add(model);
+                    results.Add(model);
                 }
             }
-            return reslults;
+            return results;
         }
         /// <summary>
         /// 获取查询记录集（返回DataTable） By SQL 

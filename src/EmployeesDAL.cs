@@ -495,10 +495,10 @@ namespace Northwind.DAL
                 }
                 else
                 {
-                    string[] Keys1 = Keys.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
-                    for (int i = Keys1.Length - 1; i >= 0; i--)
+                    string[] arrKeys = Keys.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                    for (int i = arrKeys.Length - 1; i >= 0; i--)
                     {
-                        int EmployeeID = Convert.ToInt32(Keys1[i]);
+                        int EmployeeID = Convert.ToInt32(arrKeys[i]);
                         Employees deleteEmployees = db.Employeess.Find(EmployeeID);
                         if (deleteEmployees != null)
                         {

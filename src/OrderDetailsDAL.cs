@@ -362,8 +362,8 @@ namespace Northwind.DAL
 				//统计数据
 				if (bStatistics)
 				{
-					System.Collections.Hashtable hasStatistics = GetStatistics(conditionSQL);
-					foreach (System.Collections.DictionaryEntry item in hasStatistics)
+					System.Collections.Hashtable htStatistics = GetStatistics(conditionSQL);
+					foreach (System.Collections.DictionaryEntry item in htStatistics)
 					{
 						hash[item.Key.ToString()] = item.Value;
 					}
@@ -486,8 +486,8 @@ namespace Northwind.DAL
 			{
                 try
                 {
-                    var dbset = db.Entry<Northwind.Model.OrderDetails>(model);
-                    dbset.State = System.Data.Entity.EntityState.Unchanged;
+                    var entry = db.Entry<Northwind.Model.OrderDetails>(model);
+                    entry.State = System.Data.Entity.EntityState.Unchanged;
                     for (int i = 0; i < SetKes.Length; i++)
                     {
                         if (!string.IsNullOrEmpty(SetKes[i]))
@@ -496,7 +496,7 @@ namespace Northwind.DAL
                             {
                                 continue;
                             }
-                            dbset.Property(SetKes[i]).IsModified = true;
+                            entry.Property(SetKes[i]).IsModified = true;
                         }
                     }
                     return db.SaveChanges() > 0;

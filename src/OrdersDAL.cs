@@ -279,7 +279,7 @@ namespace Northwind.DAL
                 orderSQL = " ORDER BY " + sortField;
                 if (!isAsc) orderSQL += " desc";
             }
-            Hashtable rest = new Hashtable();
+            Hashtable result = new Hashtable();
             IList<Hashtable> list = new List<Hashtable>();
             if (pageIndex == 0 || total == 0)
             {
@@ -288,10 +288,10 @@ namespace Northwind.DAL
                 //本方法只是用在生产的webapi大分页查询中，不能处理多表查询，不能用于其它地方
                 if (bStatistics)
                 {
-                    Hashtable totalRate = GetStatistics(conditionSQL);
-                    foreach (DictionaryEntry item in totalRate)
+                    Hashtable statistics = GetStatistics(conditionSQL);
+                    foreach (DictionaryEntry item in statistics)
                     {
-                        rest[item.Key.ToString()] = item.Value;
+                        result[item.Key.ToString()] = item.Value;
                     }
                 }
             }
@@ -299,9 +299,9 @@ namespace Northwind.DAL
             {
                 list = DAL.Common.DBUtil.GetPages(pageSize, pageIndex, strSql, orderSQL); //由于不再修改总数，所以过来的总数是不变的
             }
-            rest["data"] = list;
-            rest["total"] = total;
-            return rest;
+            result["data"] = list;
+            result["total"] = total;
+            return result;
         }
         /// <summary>
         /// 统计
@@ -309,8 +309,8 @@ namespace Northwind.DAL
         private Hashtable GetStatistics(string conditionSQL)
         {
 
-            Hashtable totalRate = new Hashtable();
-            return totalRate;
+            Hashtable statistics = new Hashtable();
+            return statistics;
         }
         #endregion
         /// <summary>
@@ -319,12 +319,12 @@ namespace Northwind.DAL
         public bool Insert(Orders model)
         {
             if (model == null) { strLastErr = "要保存的对象为null"; return false; }
-            using (NorthwindContext entity = new NorthwindContext())
+            using (NorthwindContext db = new NorthwindContext())
             {
-                entity.Orderss.Add(model);
+                db.Orderss.Add(model);
                 try
                 {
-                    return entity.SaveChanges() > 0;
+                    return db.SaveChanges() > 0;
                 }
                 catch (System.Data.Entity.Validation.DbEntityValidationException dbEx)
                 {
@@ -346,15 +346,15 @@ namespace Northwind.DAL
         public bool Update(Orders model)
         {
             if (model == null) { strLastErr = "要保存的对象为null"; return false; }
-            using (NorthwindContext entity = new NorthwindContext())
+            using (NorthwindContext db = new NorthwindContext())
             {
                 try
                 {
-                    var ent = entity.Orderss.Find(model.OrderID);
+                    var target = db.Orderss.Find(model.OrderID);
                     #region 先判断属性是否相同，不相同才附加
-                  string[] sets= DAL.Common.DataValidator.UpdateDifferent<Orders>(ent,model);
+                  string[] sets= DAL.Common.DataValidator.UpdateDifferent<Orders>(target,model);
                     #endregion
-                    return entity.SaveChanges() > 0;
+                    return db.SaveChanges() > 0;
                 }
                 catch (System.Data.Entity.Validation.DbEntityValidationException dbEx)
                 {
@@ -377,21 +377,21 @@ namespace Northwind.DAL
         {
             if (model == null) { strLastErr = "要保存的对象为null"; return false; }
             if (SetKes == null || (SetKes != null && SetKes.Length == 0)) { strLastErr = "没有指订要修改的属性名称集合"; return false; }
-            using (NorthwindContext entity = new NorthwindContext())
+            using (NorthwindContext db = new NorthwindContext())
             {
-                var ent = entity.Entry(model);
-                ent.State= EntityState.Unchanged;
+                var entry = db.Entry(model);
+                entry.State= EntityState.Unchanged;
                 for (int i = 0; i < SetKes.Length; i++)
                 {
                     if (!string.IsNullOrEmpty(SetKes[i]))
                     {
                         if (FilterKeys != null && FilterKeys.Contains(SetKes[i])) continue;
-                        ent.Property(SetKes[i]).IsModified = true;
+                        entry.Property(SetKes[i]).IsModified = true;
                     }
                 }
                 try
                 {
-                    return entity.SaveChanges() > 0;
+                    return db.SaveChanges() > 0;
                 }
                 catch (System.Data.Entity.Validation.DbEntityValidationException dbEx)
                 {
@@ -491,7 +491,7 @@ namespace Northwind.DAL
         public bool Save(IList<Orders> models)
         {
             if (models == null || models.Count == 0) { strLastErr = "要保存的对象为null或者数量为0"; return false; }
-            using (NorthwindContext entity = new NorthwindContext())
+            using (NorthwindContext db = new NorthwindContext())
             {
                 int num = 0;
                 for (int i = models.Count - 1; i >= 0; i--)
@@ -499,12 +499,12 @@ namespace Northwind.DAL
                     var one = models[i];
                     if (one._state == "null" || one._state == "added")
                     {
-                        entity.Orderss.Add(one);
+                        db.Orderss.Add(one);
                         num++;
                     }
                     else if (one._state == "modified")
                     {
-                        entity.Entry(one).State = EntityState.Modified;
+                        db.Entry(one).State = EntityState.Modified;
                         num++;
                     }
                     else if (one._state == "removed")
@@ -512,7 +512,7 @@ namespace Northwind.DAL
                         //Attach附加了新对象后，若不删除den.UriEntity.Attach(entEn);再出错，会出现问题; 不先Attach,直接Remove(one),又会出错
                         //如果先调用event函数，则Attach又会重新给entEn赋值，本来是有值的,结果是反而成了无值
                         //带外键与不带外键的删除不同点，不带外键删除的话必须先Attach.Remove是真正的删除，不是虚假操作；对带外键的实体操作的话就是不带Attach，效果一样与先Attach.Remove一样
-                        entity.Orderss.Remove( entity.Orderss.Attach(one));
+                        db.Orderss.Remove( db.Orderss.Attach(one));
                         num++;
                     }
                 }
@@ -520,7 +520,7 @@ namespace Northwind.DAL
                 {
                     if (num > 0)
                     {
-                        int ret = entity.SaveChanges();
+                        int ret = db.SaveChanges();
                         foreach (var m in models) m._state = null; //保存成功后清空_state
                         return ret > 0;
                     }

@@ -101,9 +101,9 @@ namespace Northwind.DAL
 		 
 				for (int idx = 0; idx < fieldCount; idx++)
 				{ 					
-					PropertyInfo propl = om.GetType().GetProperty(props[idx].Name, BindingFlags.Public | BindingFlags.Instance);
-					if (propl != null)
-						propl.SetValue(om, props[idx].GetValue(o, null), null);				
+					PropertyInfo prop = om.GetType().GetProperty(props[idx].Name, BindingFlags.Public | BindingFlags.Instance);
+					if (prop != null)
+						prop.SetValue(om, props[idx].GetValue(o, null), null);				
 				}
 				results.Add(om);
 			}
@@ -249,15 +249,15 @@ namespace Northwind.DAL
 			strSql.Append(",[me].[ReorderLevel]");
 			strSql.Append(",[me].[Discontinued]");
 			strSql.Append(" FROM [Products] AS [me] ");
-			string strSqlName = strSql.ToString();
+			string strSqlSelect = strSql.ToString();
 
 			StringBuilder strSqlAccount = new StringBuilder("Select Count(*) FROM [Products] AS [me] ");
-			string strSqlAll = strSqlAccount.ToString();
+			string strSqlCount = strSqlAccount.ToString();
 
 			if (!string.IsNullOrEmpty(conditionSQL))
 			{
-				strSqlName += " WHERE " + conditionSQL;
-				strSqlAll += " WHERE " + conditionSQL;
+				strSqlSelect += " WHERE " + conditionSQL;
+				strSqlCount += " WHERE " + conditionSQL;
 			}
 
 			string strOrder = "";
@@ -271,7 +271,7 @@ namespace Northwind.DAL
 			IList<Hashtable> results = new List<Hashtable>();
 			if (pageIndex == 0 || total == 0)
 			{
-				results = DBUtil.GetPages(pageSize, pageIndex, strSqlName, strSqlAll, strOrder,out total);
+				results = DBUtil.GetPages(pageSize, pageIndex, strSqlSelect, strSqlCount, strOrder,out total);
 				if (bStatistics)
 				{
 					var tmpData = GetStatistics(conditionSQL);
@@ -283,7 +283,7 @@ namespace Northwind.DAL
 			}
 			else
 			{
-				results = DBUtil.GetPages(pageSize, pageIndex, strSqlName, strOrder);
+				results = DBUtil.GetPages(pageSize, pageIndex, strSqlSelect, strOrder);
 			}
 			
 			pages["data"] = results;

@@ -433,7 +433,7 @@ namespace Northwind.DAL
                 try
                 {
                     var modelOld = dbContext.Regions.Find(model.RegionID);
-                    string[] excludes = DataValidator.UpdateDifferent<Northwind.Model.Region>(modelOld, model);
+                    string[] updatedFields = DataValidator.UpdateDifferent<Northwind.Model.Region>(modelOld, model);
 
                     int iRet = dbContext.SaveChanges();
                     return iRet > 0;

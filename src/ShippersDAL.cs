@@ -411,7 +411,7 @@ namespace Northwind.DAL
             try
             {
                 Shippers origin = context.Shipperss.Find(model.ShipperID);
-                string[] Different = DataValidator.UpdateDifferent<Shippers>(origin, model);
+                string[] updatedFields = DataValidator.UpdateDifferent<Shippers>(origin, model);
                 int ss = context.SaveChanges();
                 return ss > 0 ? true : false;
             }
@@ -507,9 +507,9 @@ namespace Northwind.DAL
                 Shippers model;
                 if (Keys.IndexOf(",") < 0)
                 {
-                    int _keys = Convert.ToInt32(Keys);
+                    int key = Convert.ToInt32(Keys);
 
-                    model = context.Shipperss.Find(_keys);
+                    model = context.Shipperss.Find(key);
                     if (model != null)
                     {
                         context.Shipperss.Remove(model);
@@ -523,12 +523,12 @@ namespace Northwind.DAL
                 }
                 else
                 {
-                    string[] _Keys = Keys.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
-                    for (int i = _Keys.Length - 1; i >= 0; i--)
+                    string[] arrKeys = Keys.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                    for (int i = arrKeys.Length - 1; i >= 0; i--)
                     {
-                        int _keys = Convert.ToInt32(_Keys[i]);
+                        int key = Convert.ToInt32(arrKeys[i]);
 
-                        model = context.Shipperss.Find(_keys);
+                        model = context.Shipperss.Find(key);
                         if (model != null)
                         {
                             context.Shipperss.Remove(model);

@@ -447,7 +447,7 @@ namespace Northwind.DAL
                     Suppliers entity = context.Supplierss.Find(model.SupplierID);
                     //如果需要强制更新指定字段，请看UpdateForm方法保存
 
-                    string[] exceptFields = DataValidator.UpdateDifferent<Suppliers>(entity, model);
+                    string[] updatedFields = DataValidator.UpdateDifferent<Suppliers>(entity, model);
 
                     return context.SaveChanges() > 0;
                 }

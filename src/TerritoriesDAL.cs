@@ -121,11 +121,11 @@ namespace Northwind.DAL
                     temp = temp.Take(top);
                 }
                 //查询返回指定列属性[20160204]
-                var temp2 = temp.Select(selector);
+                var query = temp.Select(selector);
                 IList<Northwind.Model.Territories> retVal = new List<Northwind.Model.Territories>();
                 PropertyInfo[] properties = new PropertyInfo[] { };
                 int countNum = 0;
-                foreach (var item in temp2)
+                foreach (var item in query)
                 {
 
                     var ls = new Northwind.Model.Territories();
@@ -203,7 +203,7 @@ namespace Northwind.DAL
 
             string strSQL = sbSql.ToString();
             DataTable dt = DBUtil.GetDataTable(strSQL, null);
-            IList<Northwind.Model.Territories> dals = new List<Northwind.Model.Territories>();
+            IList<Northwind.Model.Territories> models = new List<Northwind.Model.Territories>();
             if (dt != null && dt.Rows.Count > 0)
             {
                 PropertyInfo[] properties = new PropertyInfo[]{
@@ -220,11 +220,11 @@ namespace Northwind.DAL
                             continue;//如果要保存为空值，请先更改EF设置
                         proper.SetValue(ls, dt.Rows[i][h], null);
                     }
-                    dals.Add(ls);
+                    models.Add(ls);
                 }
             }
 
-            return dals;
+            return models;
         }
         /// <summary>
         /// 查询数据，返回数据集合
@@ -345,10 +345,10 @@ namespace Northwind.DAL
             
             //返回统计结果
             Hashtable result = new Hashtable();
-            IList<Hashtable> dt = new List<Hashtable>();
+            IList<Hashtable> list = new List<Hashtable>();
             if (pageIndex == 0 || total == 0)
             {
-                dt = DBUtil.GetPages(pageSize, pageIndex, strSelectSQL, strCountSQL, strOrder, out total);
+                list = DBUtil.GetPages(pageSize, pageIndex, strSelectSQL, strCountSQL, strOrder, out total);
                 if (bStatistics)
                 {
                     Hashtable statistics = GetStatistics(conditionSQL);
@@ -360,9 +360,9 @@ namespace Northwind.DAL
             }
             else
             {
-                dt = DBUtil.GetPages(pageSize, pageIndex, strSelectSQL, strOrder);
+                list = DBUtil.GetPages(pageSize, pageIndex, strSelectSQL, strOrder);
             }
-            result["data"] = dt;
+            result["data"] = list;
             result["total"] = total;
             return result;
         }
@@ -620,7 +620,7 @@ namespace Northwind.DAL
             }
             using (NorthwindContext ctx = new NorthwindContext())
             {
-                int isOk = 0;
+                int count = 0;
                 Northwind.Model.Territories item;
 
                 for (int i = models.Count - 1; i >= 0; i--)
@@ -629,22 +629,22 @@ namespace Northwind.DAL
                     if (item._state == "null" || item._state == "added")
                     {
                         ctx.Territoriess.Add(item);
-                        isOk++;
+                        count++;
                     }
                     else if (item._state == "modified")
                     {
                         ctx.Entry<Northwind.Model.Territories>(item).State = System.Data.Entity.EntityState.Modified;
-                        isOk++;
+                        count++;
                     }
                     else if (item._state == "removed")
                     {
                         ctx.Territoriess.Remove(ctx.Territoriess.Attach(item));
-                        isOk++;
+                        count++;
                     }
                 }
                 try
                 {
-                    if (isOk > 0)
+                    if (count > 0)
                     {
                         bool saved = ctx.SaveChanges() > 0;
                         foreach (var m in models) m._state = null; //保存成功后清空_state

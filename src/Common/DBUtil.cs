@@ -95,10 +95,10 @@ namespace Northwind.DAL.Common
                 PageIndex = 1;
 
             int intLastSize = PageSize * (PageIndex - 1);
-            int IntBeginSize = intLastSize + PageSize;
+            int intEndSize = intLastSize + PageSize;
 
             //生成完整的分页查询语句
-            string stringSql = string.Format(stringPageSelect, PageSize, strOrder, SelectSQL, intLastSize, IntBeginSize, strOrder, CountSQL, UnQueryAffixColumns);
+            string stringSql = string.Format(stringPageSelect, PageSize, strOrder, SelectSQL, intLastSize, intEndSize, strOrder, CountSQL, UnQueryAffixColumns);
             //定义一个集合变量来存储数据，准备返回出去
             IList<Hashtable> ListRows = new List<Hashtable>();
             //用datareader来读取数据库
