@@ -217,7 +217,7 @@ namespace  Northwind.DAL
 				}
 
                 //返回列表
-                System.Linq.IQueryable dbQuery = results.Select(selector) as System.Linq.IQueryable;
+                System.Linq.IQueryable dbQuery = results.Select(selector);
                 IList<Northwind.Model.Admin> models = new List<Northwind.Model.Admin>();
                 System.Reflection.PropertyInfo[] properties = new System.Reflection.PropertyInfo[] { };
 

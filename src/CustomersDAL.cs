@@ -349,8 +349,7 @@ namespace Northwind.DAL
 
             string sqlPagingDataTable = sqlBuilder.ToString();
 
-            StringBuilder sqlBuilder2 = new StringBuilder("Select Count(*) FROM [Customers] AS [me] ");
-            string sqlCountTable = sqlBuilder2.ToString();
+            string sqlCountTable = "Select Count(*) FROM [Customers] AS [me] ";
 
             if (!string.IsNullOrEmpty(conditionSQL))
             {

@@ -299,8 +299,7 @@ namespace Northwind.DAL
             strTableQuery.Append(" FROM [Employees] AS [me] ");
             string strSqlQuery = strTableQuery.ToString();
 
-            StringBuilder strCountQuery = new StringBuilder("Select Count(*) FROM [Employees] AS [me] ");
-            string strCountTable = strCountQuery.ToString();
+            string strCountTable = "Select Count(*) FROM [Employees] AS [me] ";
             if (!String.IsNullOrEmpty(conditionSQL))
             {
                 strSqlQuery = strSqlQuery + " WHERE " + conditionSQL;

@@ -118,7 +118,7 @@ namespace Northwind.DAL
 				}
 				if (top > 0)
 				{
-					source = source.Take((int)top);
+					source = source.Take(top);
 				}
 				var list = source.Select(selector);
 
@@ -180,11 +180,11 @@ namespace Northwind.DAL
 
 				if (isAsc)
 				{
-					return db.OrderDetailss.Where(whereLambda).OrderBy(orderLambda).Take((int)top).ToList();
+					return db.OrderDetailss.Where(whereLambda).OrderBy(orderLambda).Take(top).ToList();
 				}
 				else
 				{
-					return db.OrderDetailss.Where(whereLambda).OrderByDescending(orderLambda).Take((int)top).ToList();
+					return db.OrderDetailss.Where(whereLambda).OrderByDescending(orderLambda).Take(top).ToList();
 				}
 			}
 		}
@@ -336,8 +336,7 @@ namespace Northwind.DAL
 			sbSql.Append(" FROM [Order Details] AS [me] ");
 
 			string sql = sbSql.ToString();
-			var sbCount = new StringBuilder("Select Count(*) FROM [Order Details] AS [me] ");
-			string sqlCount = sbCount.ToString();
+			string sqlCount = "Select Count(*) FROM [Order Details] AS [me] ";
 
 			//动态生成Where
 			if (!string.IsNullOrEmpty(conditionSQL))

@@ -265,8 +265,7 @@ namespace Northwind.DAL
             strField.Append(" FROM [Orders] AS [me] ");
             string strSql = strField.ToString();
 
-            StringBuilder strCount = new StringBuilder("Select Count(*) FROM [Orders] AS [me] ");
-            string strCountSQL = strCount.ToString();
+            string strCountSQL = "Select Count(*) FROM [Orders] AS [me] ";
 
             if (!string.IsNullOrEmpty(conditionSQL))
             {

@@ -251,8 +251,7 @@ namespace Northwind.DAL
 			strSql.Append(" FROM [Products] AS [me] ");
 			string strSqlSelect = strSql.ToString();
 
-			StringBuilder strSqlAccount = new StringBuilder("Select Count(*) FROM [Products] AS [me] ");
-			string strSqlCount = strSqlAccount.ToString();
+			string strSqlCount = "Select Count(*) FROM [Products] AS [me] ";
 
 			if (!string.IsNullOrEmpty(conditionSQL))
 			{

@@ -333,8 +333,7 @@ namespace Northwind.DAL
 			strSql.Append(" FROM [Region] AS [me] ");
 			string strSql_Read = strSql.ToString();
 
-            StringBuilder strSqlTotal = new StringBuilder("Select Count(*) FROM [Region] AS [me] ");
-            string strSql_Total = strSqlTotal.ToString();
+            string strSql_Total = "Select Count(*) FROM [Region] AS [me] ";
 
             if (!string.IsNullOrEmpty(conditionSQL))
             {

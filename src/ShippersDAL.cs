@@ -297,9 +297,7 @@ namespace Northwind.DAL
 			
             string mySql = str.ToString();
 
-            StringBuilder strCount = new StringBuilder("Select Count(*) FROM [Shippers] AS [me] ");
-
-            string myCountSql = strCount.ToString();
+            string myCountSql = "Select Count(*) FROM [Shippers] AS [me] ";
 
             if (!string.IsNullOrEmpty(conditionSQL))
             {
@@ -374,7 +372,7 @@ namespace Northwind.DAL
 				
                 try
                 {
-                    return (context.SaveChanges() > 0 ? true : false);
+                    return context.SaveChanges() > 0;
                 }
                 catch (DbEntityValidationException ex)
                 {
@@ -412,8 +410,7 @@ namespace Northwind.DAL
             {
                 Shippers origin = context.Shipperss.Find(model.ShipperID);
                 string[] updatedFields = DataValidator.UpdateDifferent<Shippers>(origin, model);
-                int ss = context.SaveChanges();
-                return ss > 0 ? true : false;
+                return context.SaveChanges() > 0;
             }
             catch (DbEntityValidationException ex)
             {
@@ -467,7 +464,7 @@ namespace Northwind.DAL
                             entry.Property(SetKes[kk]).IsModified = true;
                     }
                 }
-                return context.SaveChanges() > 0 ? true : false;
+                return context.SaveChanges() > 0;
             }
             catch (DbEntityValidationException ex)
             {
@@ -543,7 +540,7 @@ namespace Northwind.DAL
                 {
                     try
                     {
-                        return (context.SaveChanges() > 0 ? true : false);
+                        return context.SaveChanges() > 0;
                     }
                     catch (Exception ex)
                     {
@@ -635,7 +632,7 @@ namespace Northwind.DAL
                 {
                     if (cc > 0)
                     {
-                        bool saved = (context.SaveChanges() > 0 ? true : false);
+                        bool saved = context.SaveChanges() > 0;
                         foreach (var m in models) m._state = null; //保存成功后清空_state
                         return saved;
                     }

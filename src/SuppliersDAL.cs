@@ -336,9 +336,7 @@ namespace Northwind.DAL
             sbSqlData.Append(" FROM [Suppliers] AS [me] ");
             string sqlData = sbSqlData.ToString();
 
-            StringBuilder sbSqlCount = new StringBuilder();
-            sbSqlCount.Append("Select Count(*) FROM [Suppliers] AS [me] ");
-            string sqlCount = sbSqlCount.ToString();
+            string sqlCount = "Select Count(*) FROM [Suppliers] AS [me] ";
 
             if (!string.IsNullOrEmpty(conditionSQL))
             {

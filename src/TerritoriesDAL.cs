@@ -327,8 +327,7 @@ namespace Northwind.DAL
             sbSql.Append(" FROM [Territories] AS [me] ");
             string strSelectSQL = sbSql.ToString();
 
-            System.Text.StringBuilder sbCountSql = new System.Text.StringBuilder("Select Count(*) FROM [Territories] AS [me] ");
-            string strCountSQL = sbCountSql.ToString();
+            string strCountSQL = "Select Count(*) FROM [Territories] AS [me] ";
 
             if (!string.IsNullOrEmpty(conditionSQL))
             {
