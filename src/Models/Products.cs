@@ -138,9 +138,7 @@ namespace Northwind.Model
             get { return _reorderLevel; }
             set
             {
-                // Reads through the getter rather than the field; the result is the same since the
-                // getter returns the field directly.
-                if (ReorderLevel == value) return;
+                if (_reorderLevel == value) return;
                 _reorderLevel = value;
                 NotifyPropertyChanged();
             }
