@@ -5,7 +5,7 @@ using System.ComponentModel.DataAnnotations.Schema;
 namespace Northwind.Model
 {
     /// <summary>
-    /// Unlike Category and Product, this class has no change notification; setters just store the
+    /// Unlike Categories and Products, this class has no change notification; setters just store the
     /// value.
     /// </summary>
     public class Customers
@@ -123,7 +123,7 @@ namespace Northwind.Model
 
         /// <summary>
         /// Virtual so Entity Framework can replace it with a lazily loaded proxy; orders point back
-        /// through Order.CustomerID.
+        /// through Orders.CustomerID.
         /// </summary>
         public virtual ICollection<Orders> Orders
         {
